@@ -17,6 +17,17 @@ public class AdController : MonoBehaviour
 		instance = this;
 	}
 
+	void Update()
+	{
+		if (!Advertisement.isInitialized) {
+			SetAdError ();
+		} else if (Advertisement.IsReady ("rewardedVideo")) {
+			SetAdAvailable ();
+		} else {
+			SetAdLoading ();
+		}
+	}
+
 	//Used to show the ad.
 	//Added to the Mulligan button.
 	public static void ShowAd()

@@ -14,6 +14,7 @@ public class Analytics : MonoBehaviour
 {
 
     public static Analytics instance;
+    public static string url = "https://www.google-analytics.com/collect";
     // Use this for initialization
     void Start()
     {
@@ -45,8 +46,6 @@ public class Analytics : MonoBehaviour
             Debug.Log("Analytics: Event Category and Event Action are required");
             return;
         }
-
-        string url = "https://www.google-analytics.com/collect";
 
         string v = HighScoreService.versionIndex+"";
         string tid = "UA-XXXXXXXX-X";

@@ -350,14 +350,13 @@ public class Ball : MonoBehaviour
             lastShotForce = force;
             body.AddForce(direction.normalized * (force));
             PlayHit(force / forceMax);
+
+            AchievementController.ProgressAchievement(AchievementController.AchievementEnum.SHOTS_100, 1);
+            AchievementController.ProgressAchievement(AchievementController.AchievementEnum.SHOTS_1000, 1);
         }
 
         touched = false;
         handlingTouch = false;
-
-        // Shot-count achievements advance on every call, including releases too short to fire.
-        AchievementController.ProgressAchievement(AchievementController.AchievementEnum.SHOTS_100, 1);
-        AchievementController.ProgressAchievement(AchievementController.AchievementEnum.SHOTS_1000, 1);
     }
 
     public void Release()

@@ -8,6 +8,7 @@ public class FoliageDimmer : MonoBehaviour
     public Camera cam;
 
     List<Foliage> obstructingFoliage = new List<Foliage>();
+    Dictionary<Foliage, float> dimmed = new Dictionary<Foliage, float>();
 
     void Update()
     {
@@ -20,9 +21,29 @@ public class FoliageDimmer : MonoBehaviour
         {
             Foliage foliage = hit.collider.gameObject.GetComponentInParent<Foliage>();
 
-            if (!obstructingFoliage.Contains(foliage))
+            if (foliage != null && !obstructingFoliage.Contains(foliage))
             {
                 obstructingFoliage.Add(foliage);
+            }
+        }
+
+        foreach (Foliage foliage in obstructingFoliage)
+        {
+            if (!dimmed.ContainsKey(foliage))
+            {
+                foliage.mr.materials = foliage.transparentMaterials.ToArray();
+            }
+            dimmed[foliage] = foliage.transparencyTimer;
+        }
+        foreach (Foliage foliage in new List<Foliage>(dimmed.Keys))
+        {
+            if (!obstructingFoliage.Contains(foliage) && (dimmed[foliage] -= Time.deltaTime) <= 0)
+            {
+                if (foliage != null)
+                {
+                    foliage.mr.materials = foliage.materials.ToArray();
+                }
+                dimmed.Remove(foliage);
             }
         }
     }

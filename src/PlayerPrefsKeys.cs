@@ -26,4 +26,7 @@ public class PlayerPrefsKeys : MonoBehaviour {
     public static string TUTORIAL_GAME = "tutorialGame";
     public static string TUTORIAL_MULLIGAN = "tutorialMulligan";
     public static string RATED = "rated";
+
+    public static string LOCAL_SCORE = "localScore";
+    public static string SAFE_CHECKSUM = "safeChecksum";
 }

@@ -398,7 +398,7 @@ public class UIController : MonoBehaviour
 	{
 		instance.strokes.text = strokes.ToString();
 
-		if(GameMaster.GetMode() == GameMaster.Mode.CLASSIC)
+		if(GameMaster.GetMode() == GameMaster.Mode.NORMAL)
 		{
 			SetTotalStrokes(GameMaster.CurrentGame().TotalStrokes());
 		}
@@ -460,7 +460,7 @@ public class UIController : MonoBehaviour
 
 	public static void SetScoreCard(GameState gameState)
 	{
-		if(GameMaster.GetMode() == GameMaster.Mode.CLASSIC)
+		if(GameMaster.GetMode() == GameMaster.Mode.NORMAL)
         {
 			int front9par = 0;
 			int back9par = 0;
@@ -707,7 +707,7 @@ public class UIController : MonoBehaviour
 
         if(panelEnabled && hasRank)
         {
-            int page = myRank/10;
+            int page = (myRank - 1) / 10;
             instance.currentLeaderboardPage = page;
 
             RequestLeaderboard(instance.currentLeaderboardPage,  GameMaster.CurrentGame().difficulty, true);
@@ -733,7 +733,7 @@ public class UIController : MonoBehaviour
 
         if(panelEnabled && instance.hasRank)
 	    {
-	        int page = instance.myRank/10;
+	        int page = (instance.myRank - 1) / 10;
 	        instance.currentLeaderboardPage = page;
 
 	        RequestLeaderboard(instance.currentLeaderboardPage, difficulty, true);
