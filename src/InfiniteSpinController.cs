@@ -41,9 +41,8 @@ public class InfiniteSpinController : MonoBehaviour {
 
     public void NextLevel()
     {
-        currentCourseIndex++;
-
-        courseParents[currentCourseIndex - 1].SetActive(false);
+        courseParents[currentCourseIndex].SetActive(false);
+        currentCourseIndex = (currentCourseIndex + 1) % courseParents.Count;
         GameMaster.instance.transform.position = centers[currentCourseIndex];
         courseParents[currentCourseIndex].SetActive(true);
         courseParents[currentCourseIndex].transform.position = new Vector3(0, 0, 0);

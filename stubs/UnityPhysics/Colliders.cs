@@ -8,7 +8,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger;
 
-        protected Collider() { Physics.colliders.Add(this); }
+        protected Collider() { Physics.colliders.Add(this); Physics.dirty = true; }
 
         public abstract Bounds bounds { get; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();

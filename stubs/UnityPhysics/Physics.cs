@@ -29,6 +29,8 @@ namespace UnityEngine
 
         internal static readonly List<Collider> colliders = new List<Collider>();
         internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
+        internal static bool dirty;
+        static readonly List<Collider>[] byLayer = new List<Collider>[32];
         static readonly int[] ignored = new int[32];
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>(), current = new HashSet<(Collider, Collider)>();
         static readonly List<(Collider, Collider)> entered = new List<(Collider, Collider)>();
@@ -50,6 +52,21 @@ namespace UnityEngine
 
         static bool Collides(int a, int b) => (ignored[a] & (1 << b)) == 0;
 
+        // The colliders on the layers of a mask, bucketed by layer again whenever colliders came or went.
+        static IEnumerable<Collider> InMask(int mask)
+        {
+            if (dirty)
+            {
+                dirty = false;
+                colliders.RemoveAll(c => !Object.IsAlive(c));
+                for (int l = 0; l < 32; l++) (byLayer[l] ??= new List<Collider>()).Clear();
+                foreach (Collider c in colliders) byLayer[c.gameObject.layer].Add(c);
+            }
+            for (int l = 0; l < 32; l++)
+                if ((mask & (1 << l)) != 0 && byLayer[l] != null)
+                    for (int i = 0; i < byLayer[l].Count; i++) yield return byLayer[l][i];
+        }
+
         internal static bool Live(Component c) => Object.IsAlive(c) && !EngineHost.IsPrefab(c) && c.gameObject.activeInHierarchy;
 
         static bool Usable(Collider c, int mask) => (mask & (1 << c.gameObject.layer)) != 0 && c.enabled && Live(c);
@@ -62,8 +79,8 @@ namespace UnityEngine
             Vector3 d = direction.normalized;
             if (d.sqrMagnitude == 0) return false;
             bool found = false;
-            for (int i = 0; i < colliders.Count; i++)
-                if (Usable(colliders[i], layerMask) && colliders[i].Raycast(origin, d, maxDistance, out RaycastHit hit) && (!found || hit.distance < hitInfo.distance))
+            foreach (Collider c in InMask(layerMask))
+                if (Usable(c, layerMask) && c.Raycast(origin, d, maxDistance, out RaycastHit hit) && (!found || hit.distance < hitInfo.distance))
                 {
                     hitInfo = hit;
                     maxDistance = hit.distance;
@@ -76,16 +93,16 @@ namespace UnityEngine
         {
             var hits = new List<RaycastHit>();
             if (ray.direction.sqrMagnitude == 0) return hits.ToArray();
-            for (int i = 0; i < colliders.Count; i++)
-                if (Usable(colliders[i], layerMask) && colliders[i].Raycast(ray.origin, ray.direction, maxDistance, out RaycastHit hit)) hits.Add(hit);
+            foreach (Collider c in InMask(layerMask))
+                if (Usable(c, layerMask) && c.Raycast(ray.origin, ray.direction, maxDistance, out RaycastHit hit)) hits.Add(hit);
             return hits.ToArray();
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
         {
             var found = new List<Collider>();
-            for (int i = 0; i < colliders.Count; i++)
-                if (Usable(colliders[i], layerMask) && colliders[i].Penetration(position, radius, out _, out float depth) && depth > Touch) found.Add(colliders[i]);
+            foreach (Collider c in InMask(layerMask))
+                if (Usable(c, layerMask) && c.Penetration(position, radius, out _, out float depth) && depth > Touch) found.Add(c);
             return found.ToArray();
         }
 
@@ -98,14 +115,14 @@ namespace UnityEngine
                 extents = Abs(orientation * new Vector3(h.x, 0, 0)) + Abs(orientation * new Vector3(0, h.y, 0)) + Abs(orientation * new Vector3(0, 0, h.z)),
             };
             var found = new List<Collider>();
-            for (int i = 0; i < colliders.Count; i++)
-                if (Usable(colliders[i], layerMask) && colliders[i].Overlaps(box)) found.Add(colliders[i]);
+            foreach (Collider c in InMask(layerMask))
+                if (Usable(c, layerMask) && c.Overlaps(box)) found.Add(c);
             return found.ToArray();
         }
 
         static void Step(float dt)
         {
-            colliders.RemoveAll(c => !Object.IsAlive(c));
+            dirty = true;
             bodies.RemoveAll(b => !Object.IsAlive(b));
             current.Clear();
             entered.Clear();
@@ -127,9 +144,8 @@ namespace UnityEngine
         internal static bool Collide(Rigidbody body, ref Vector3 c, float r, ref Vector3 v, ref Vector3 ground)
         {
             bool grounded = false;
-            for (int i = 0; i < colliders.Count; i++)
+            foreach (Collider o in InMask(~ignored[body.gameObject.layer]))
             {
-                Collider o = colliders[i];
                 if (!Solid(o, body) || !o.Penetration(c, r, out Vector3 n, out float depth) || o.transform.IsChildOf(body.transform)) continue;
                 c += n * depth;
                 float vn = Vector3.Dot(v, n);
@@ -149,9 +165,8 @@ namespace UnityEngine
             const float margin = 0.02f;
             supported = false;
             deepest = 0;
-            for (int i = 0; i < colliders.Count; i++)
+            foreach (Collider o in InMask(~ignored[body.gameObject.layer]))
             {
-                Collider o = colliders[i];
                 if (!Solid(o, body) || !o.Penetration(c, r + margin, out Vector3 n, out float depth) || o.transform.IsChildOf(body.transform)) continue;
                 if (n.y > 0.7f) supported = true;
                 deepest = Math.Max(deepest, depth - margin);
@@ -161,9 +176,8 @@ namespace UnityEngine
         internal static void Triggers(SphereCollider sphere, Vector3 c, float r)
         {
             GameObject self = sphere.gameObject;
-            for (int i = 0; i < colliders.Count; i++)
+            foreach (Collider o in InMask(~ignored[self.layer]))
             {
-                Collider o = colliders[i];
                 if (!o.isTrigger || !o.enabled || !Collides(self.layer, o.gameObject.layer) || !Live(o) || o.transform.IsChildOf(self.transform)) continue;
                 var pair = ((Collider)sphere, o);
                 if (o.Penetration(c, r, out _, out _) && current.Add(pair) && !touching.Contains(pair)) entered.Add(pair);
