@@ -23,6 +23,9 @@ namespace UnityEngine
         internal const float RollingDeceleration = 2.5f, RollingDamping = 0.4f;
         // Impacts faster than BounceMinSpeed keep Bounce of the speed into the surface.
         internal const float Bounce = 0.3f, BounceMinSpeed = 1f;
+        // Slower impacts lose all but a solver's residual of that speed, so an awake body at rest still
+        // moves a little until it falls asleep, as it does in Unity.
+        internal const float ContactAbsorb = 0.99f;
         // A grounded body slower than SleepSpeed for SleepSteps steps stops exactly.
         internal const float SleepSpeed = 0.15f;
         internal const int SleepSteps = 5;
@@ -149,7 +152,7 @@ namespace UnityEngine
                 if (!Solid(o, body) || !o.Penetration(c, r, out Vector3 n, out float depth) || o.transform.IsChildOf(body.transform)) continue;
                 c += n * depth;
                 float vn = Vector3.Dot(v, n);
-                if (vn < 0) v -= n * (vn * (-vn > BounceMinSpeed ? 1 + Bounce : 1));
+                if (vn < 0) v -= n * (vn * (-vn > BounceMinSpeed ? 1 + Bounce : ContactAbsorb));
                 if (n.y > 0.7f)
                 {
                     grounded = true;
