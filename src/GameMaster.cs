@@ -175,9 +175,9 @@ public class GameMaster : MonoBehaviour
     {
         instance.mode = Mode.NORMAL;
         instance.scene = Scene.GAME;
+        instance.currentGame = LoadGame();
         AchievementController.SaveAchievementsExternal();
 
-        instance.currentGame = LoadGame();
         if (instance.currentGame.difficulty == 3)
         {
             MusicController.PlayMusic(MusicController.Music.ICE);
