@@ -18,6 +18,7 @@ public static class Program
             Console.Error.WriteLine("usage: dotnet run --project example [home|levelSelect|game|spin]");
             return 2;
         }
+        EngineHost.Step();
 
         var lines = new BlockingCollection<string>();
         var reader = new Thread(() =>

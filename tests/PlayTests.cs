@@ -119,6 +119,8 @@ public class PlayTests : GameTest
         Start("game");
         Assert.Equal("1", Text("HoleNumber"));
         int strokes = PlayHole();
+        Flag flag = UnityEngine.Object.FindObjectOfType<Flag>();
+        Assert.True(flag.transform.position.y > flag.transform.parent.Find("Hole").position.y + 1, "the flag did not rise near the hole");
         Do("wait 1.2");
         Assert.Equal(Game.cameraFollow.defaultZoom + 3, TouchController.instance.gameCamera.orthographicSize, 2);
         Assert.Equal("2", Text("HoleNumber"));
@@ -131,6 +133,29 @@ public class PlayTests : GameTest
         Assert.Equal(strokes.ToString(), Text("Strokes1"));
         Assert.Equal((strokes - Round.par[0]).ToString(), Text("OverUnder1"));
         Assert.Equal(1, AchievementController.GetProgress(Ach.HOLES_100));
+    }
+
+    [Fact]
+    public void TheFirstOvershootShowsTheMulliganHintOnce()
+    {
+        NoTutorial();
+        Start("game");
+        Shoot(Vector3.forward, 5);
+        Flag flag = UnityEngine.Object.FindObjectOfType<Flag>();
+        MulliganMessage hint = TutorialController.instance.mulliganMessage;
+        foreach (bool first in new[] { true, false })
+        {
+            Ready();
+            TheBall.transform.position = flag.transform.position + flag.transform.parent.right * 1.5f + Vector3.up * 0.3f;
+            TheBall.Reset();
+            Do("wait 1");
+            TheBall.transform.position = Ball.spawnPosition;
+            TheBall.Reset();
+            Do("wait 0.5");
+            Assert.Equal((first, first ? 0 : 1), (hint.showing, AchievementController.GetProgress(Ach.OVERSHOOT)));
+            Do("wait 6");
+        }
+        Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKeys.TUTORIAL_MULLIGAN));
     }
 
     [Fact]
