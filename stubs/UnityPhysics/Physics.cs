@@ -55,7 +55,7 @@ namespace UnityEngine
 
         static bool Collides(int a, int b) => (ignored[a] & (1 << b)) == 0;
 
-        // The colliders on the layers of a mask, bucketed by layer again whenever colliders came or went.
+        // The colliders on the layers of a mask, bucketed by layer again (dropping destroyed ones) whenever colliders came.
         static IEnumerable<Collider> InMask(int mask)
         {
             if (dirty)
@@ -125,7 +125,6 @@ namespace UnityEngine
 
         static void Step(float dt)
         {
-            dirty = true;
             bodies.RemoveAll(b => !Object.IsAlive(b));
             current.Clear();
             entered.Clear();
