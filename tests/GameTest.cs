@@ -34,6 +34,13 @@ public abstract class GameTest : IDisposable
         EngineHost.Run(seconds);
     }
 
+    /// <summary>The app closed and opened again on the scene: what the prefs file keeps stays.</summary>
+    protected static void Restart(string scene)
+    {
+        EngineHost.Reset();
+        Start(scene);
+    }
+
     protected static string Do(params string[] lines) => string.Concat(lines.Select(Commands.Execute));
 
     protected static string Show() => Commands.Execute("show");

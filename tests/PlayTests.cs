@@ -240,8 +240,7 @@ public class PlayTests : GameTest
         Assert.Equal(total.ToString(), Text("CurrentScore"));
 
         Do("tap Home", "wait 3");
-        EngineHost.Reset(); // the app closed and opened again: the unlocks are kept
-        Start("home");
+        Restart("home");
         Assert.Equal(1, AchievementController.GetProgress(Ach.COMPLETE_EASY));
         Assert.Contains(44, BadgeSelectorController.instance.badgeSelectors.Select(b => b.badgeIndex));
     }

@@ -174,9 +174,8 @@ public class ScoresTests : GameTest
         Seed(Week - 1, 1, "Me", 50);
         Seed(Week - 1, 2, "P", 40);
         Seed(Week - 1, 2, "Me", 50);
-        EngineHost.Reset();
         PlayerPrefs.SetInt(PlayerPrefsKeys.TUTORIAL_GAME, 1);
-        Start("home");
+        Restart("home");
         Assert.True(WaitFor(() => AchievementUnlocked(AchievementEnum.TOP10_MEDIUM)));
         Assert.True(AchievementUnlocked(AchievementEnum.TOP10_EASY));
         Assert.True(AchievementUnlocked(AchievementEnum.LEADER_EASY));

@@ -23,7 +23,6 @@ public class StartTests : GameTest
         Assert.True(lines.All(screen.Split('\n').Contains), screen);
     }
     static void SaveEndless(GameState s) { GameMaster.instance.mode = GameMaster.Mode.INFINITE; GameMaster.SaveGame(s); GameMaster.instance.mode = 0; }
-    static void Restart() { EngineHost.Reset(); Commands.Setup(); UseServer("http://127.0.0.1:9"); Start("home"); }
 
     static void EditSavedHole() => PlayerPrefs.SetString(GAME_STATE, PlayerPrefs.GetString(GAME_STATE).Replace("\"hole\":11", "\"hole\":9"));
 
@@ -86,7 +85,7 @@ public class StartTests : GameTest
         Do("tap Settings", "slide Volume 0.3", "tap MusicToggle", "tap BatterySaver", "tap Back", "tap About", "tap Privacy");
         Assert.Equal("https://example.com/privacy", Application.lastOpenedURL);
         (AudioListener.volume, Application.targetFrameRate) = (1, -1);
-        Restart();
+        Restart("home");
         Assert.Equal((0.3f, true, 30), (AudioListener.volume, Music.audioSource.mute, Application.targetFrameRate));
         Do("tap Settings");
         Sees("MusicToggleLabel: Music: Off", "BatterySaverLabel: Battery Saver: On");
@@ -100,11 +99,11 @@ public class StartTests : GameTest
         AchievementController.UnlockBadge(7);
         Do("tap DisplayName", "tap Badge(Clone) 2", "tap NameDone");
         Assert.Equal(BadgeDictionary.GetBadgeSprite(7), HomeBadge);
-        Restart();
+        Restart("home");
         Assert.Equal(BadgeDictionary.GetBadgeSprite(7), HomeBadge);
         Assert.Equal(new[] { false, true }, BadgeSelectorController.instance.badgeSelectors.Select(b => b.selectedIndicator.activeSelf));
         PlayerPrefs.SetInt(SELECTED_BADGE_KEY, 12);
-        Restart();
+        Restart("home");
         Assert.Equal(BadgeDictionary.GetBadgeSprite(0), HomeBadge);
     }
 
