@@ -107,7 +107,6 @@ public class AchievementController : MonoBehaviour
 	{
 		instance = this;
 		spp = new SafePlayerPrefs (new string[]{ PlayerPrefsKeys.GAME_STATE_INFINITE, PlayerPrefsKeys.GAME_STATE, PlayerPrefsKeys.ACHIEVEMENTS_KEY, PlayerPrefsKeys.BADGES_KEY});
-		spp.Save ();
 		BuildAchievements();
 	}
 
@@ -123,6 +122,7 @@ public class AchievementController : MonoBehaviour
 		if (spp.HasBeenEdited ()) {
 			SaveAchievements (true);
 			PlayerPrefs.DeleteKey (PlayerPrefsKeys.BADGES_KEY);
+			GameMaster.ClearSavedGame ();
 			spp.Save ();
 		} else {
 			LoadAchievements ();

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -165,7 +166,7 @@ public class StartTests : GameTest
         GameState round = Round(1, 11, new[] { 3, 4, 2, 5, 3, 4, 3, 2, 4, 6, 2 }, new[] { 3, 3, 3, 4, 3, 3, 3, 3, 3, 4, 0 });
         round.ballLocation = new Vector3(1.5f, 1, 1.5f);
         GameMaster.SaveGame(round);
-        Start("home");
+        Restart("home");
         Do("tap Resume", "wait 2");
         Sees("HoleNumber: 11");
         Do("wait 3");
@@ -178,10 +179,13 @@ public class StartTests : GameTest
         Do("tap Unpause");
         Assert.Null(Text("Par4"));
         Do("tap Pause", "tap Home", "wait 1.5");
+        EngineHost.Reset();
         EditSavedHole();
-        Do("tap Resume", "wait 2");
-        Sees("HoleNumber: 1");
-        Assert.DoesNotContain("\"hole\":9", PlayerPrefs.GetString(GAME_STATE));
+        PlayerPrefs.SetString(ACHIEVEMENTS_KEY, Regex.Replace(PlayerPrefs.GetString(ACHIEVEMENTS_KEY), "\"progress\":0(,[^}]*Holey Moly)", "\"progress\":40$1"));
+        Start("home");
+        Assert.DoesNotContain("Resume", Buttons());
+        Assert.False(PlayerPrefs.HasKey(GAME_STATE));
+        Assert.Contains(HomeController.instance.achievementDisplays, d => d.description.text == "Play 100 holes (0/100)");
     }
 
     [Fact]
