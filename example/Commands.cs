@@ -105,8 +105,11 @@ public static class Commands
     static Touch Finger(int id, Vector2 position, Vector2 delta, TouchPhase phase) =>
         new Touch { fingerId = id, position = position, deltaPosition = delta, phase = phase, tapCount = 1 };
 
+    /// <summary>One finger; with no UI geometry, a drag while a list is open on screen also scrolls that list.</summary>
     static void Drag(Vector2 from, Vector2 to)
     {
+        ScrollRect list = UnityEngine.Object.FindObjectsOfType<ScrollRect>().FirstOrDefault(OnScreen);
+        var pointer = new PointerEventData(EventSystem.current);
         for (int i = 0; i < 3; i++)
         {
             Input.SetTouches(Finger(0, from, Vector2.zero, i == 0 ? TouchPhase.Began : TouchPhase.Stationary));
@@ -114,11 +117,14 @@ public static class Commands
             EngineHost.Step();
         }
         Vector2 previous = from;
+        list?.OnBeginDrag(pointer);
         for (int i = 1; i <= 6; i++)
         {
             Vector2 position = Vector2.Lerp(from, to, i / 6f);
             Input.SetTouches(Finger(0, position, position - previous, TouchPhase.Moved));
             Input.SetMouse(true, position);
+            pointer.delta = position - previous;
+            list?.OnDrag(pointer);
             previous = position;
             EngineHost.Step();
         }
@@ -127,6 +133,7 @@ public static class Commands
             Input.SetTouches(Finger(0, to, Vector2.zero, TouchPhase.Stationary));
             EngineHost.Step();
         }
+        list?.OnEndDrag(pointer);
         Input.SetTouches(Finger(0, to, Vector2.zero, TouchPhase.Ended));
         Input.SetMouse(false, to);
         EngineHost.Step();

@@ -52,6 +52,7 @@ public static class HomeScene
         home.achievementDisplayPrefab = Common.AchievementDisplayPrefab();
         home.achievementScrollRect = Scroll("Achievements", achievementsPanel, out home.achievementContentMaskArea, out RectTransform achievementContent);
         home.achievementContentParent = achievementContent.gameObject;
+        achievementContent.pivot = new Vector2(0.5f, 1); // its rows hang down from its top
 
         RectTransform settingsPanel = SubPanel("SettingsPanel", canvas, home);
         home.settingsPanel = settingsPanel.gameObject;

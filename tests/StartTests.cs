@@ -77,6 +77,12 @@ public class StartTests : GameTest
             Do("tap Back");
             Assert.Equal((false, true, false, true), (panel.activeSelf, home.homePanel.activeSelf, UIController.OverlayEnabled(), title.enabled));
         }
+
+        (bool last, bool first) Ends(string screen) => (screen.Contains("AchievementTitle: Mulligan 50"), screen.Contains("AchievementTitle: Get Good"));
+        Do("tap Achievements", "drag 540 400 540 1600", "wait 3");
+        Assert.Equal((true, false), Ends(Show()));
+        HomeController.RebuildAchievements();
+        Assert.Equal((false, true), Ends(Show()));
     }
 
     [Fact]

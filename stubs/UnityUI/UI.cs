@@ -1,6 +1,7 @@
-// Stand-in for Unity's UI components (UnityEngine.UI): plain state, no layout or drawing.
+// Stand-in for Unity's UI components (UnityEngine.UI): plain state, no layout or drawing; a ScrollRect moves its content.
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -78,10 +79,49 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>Scrolls its content up and down inside its own rect (the view), never past the content's top or
+    /// bottom; let go after a drag, the content glides on and slows down (inertia).</summary>
     public class ScrollRect : MonoBehaviour
     {
         public RectTransform content;
-        public float verticalNormalizedPosition, horizontalNormalizedPosition;
+        public float horizontalNormalizedPosition;
+        const float DecelerationRate = 0.135f; // the share of its speed a glide keeps after a second
+        bool dragging;
+        float velocity, moved;
+
+        /// <summary>1 with the content's top at the view's top, 0 with its bottom at the view's bottom.</summary>
+        public float verticalNormalizedPosition
+        {
+            get => Range > 0 ? 1 - Scrolled / Range : 1;
+            set => Scroll((1 - Mathf.Clamp01(value)) * Range - Scrolled);
+        }
+
+        Rect View => ((RectTransform)transform).rect;
+        float Range => Mathf.Max(0, content.rect.height - View.height);
+        /// <summary>How far the content's top stands above the view's top.</summary>
+        float Scrolled => transform.InverseTransformPoint(content.position).y + content.rect.yMax - View.yMax;
+
+        /// <summary>Moves the content up by distance (down when negative) as far as its ends let it; returns how far it went.</summary>
+        float Scroll(float distance)
+        {
+            distance = Mathf.Clamp(Scrolled + distance, 0, Range) - Scrolled;
+            content.localPosition += new Vector3(0, distance, 0);
+            return distance;
+        }
+
+        public void OnBeginDrag(PointerEventData eventData) => dragging = true;
+        public void OnDrag(PointerEventData eventData) => moved += Scroll(eventData.delta.y);
+        public void OnEndDrag(PointerEventData eventData) => dragging = false;
+
+        void LateUpdate()
+        {
+            float dt = Time.unscaledDeltaTime;
+            // while dragged, the finger's speed smoothed over about a tenth of a second is what the glide starts from
+            if (dragging) velocity = Mathf.Lerp(velocity, moved / dt, dt * 10);
+            else if (Mathf.Abs(velocity) >= 1 && Scroll(velocity * dt) != 0) velocity *= Mathf.Pow(DecelerationRate, dt);
+            else velocity = 0;
+            moved = 0;
+        }
     }
 
     public class Shadow : MonoBehaviour
