@@ -124,6 +124,7 @@ public class AchievementController : MonoBehaviour
 			PlayerPrefs.DeleteKey (PlayerPrefsKeys.BADGES_KEY);
 			GameMaster.ClearSavedGame ();
 			spp.Save ();
+			achievementsLoaded = true;
 		} else {
 			LoadAchievements ();
 		}

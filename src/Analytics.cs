@@ -47,7 +47,7 @@ public class Analytics : MonoBehaviour
             return;
         }
 
-        string v = HighScoreService.versionIndex+"";
+        string v = "1";
         string tid = "UA-XXXXXXXX-X";
         string cid = HighScoreService.GetPlayerId();
         string t = "event";

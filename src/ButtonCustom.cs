@@ -59,8 +59,8 @@ public class ButtonCustom : MonoBehaviour
         {
             // Killing by id first stops a half-finished tween, so the down and up tweens never
             // fight over the scale.
-            DOTween.Kill("buttonScale");
-            transform.DOScale(new Vector3(0.9f, 0.9f, 0.9f), 0.15f).SetId("buttonScale");
+            DOTween.Kill(this);
+            transform.DOScale(new Vector3(0.9f, 0.9f, 0.9f), 0.15f).SetId(this);
             SoundController.PlaySound(SoundController.Sound.BUTTON_DOWN);
         });
         trigger.triggers.Add(pointerDown);
@@ -69,8 +69,8 @@ public class ButtonCustom : MonoBehaviour
         pointerUp.eventID = EventTriggerType.PointerUp;
         pointerUp.callback.AddListener((e) =>
         {
-            DOTween.Kill("buttonScale");
-            transform.DOScale(new Vector3(1, 1, 1), 0.15f).SetId("buttonScale");
+            DOTween.Kill(this);
+            transform.DOScale(new Vector3(1, 1, 1), 0.15f).SetId(this);
             SoundController.PlaySound(SoundController.Sound.BUTTON_UP);
         });
         trigger.triggers.Add(pointerUp);

@@ -31,7 +31,7 @@ public class Encryption
 
     public string EncryptToString(string TextValue)
     {
-        return Encoding.UTF8.GetString(Encrypt(TextValue));
+        return Convert.ToBase64String(Encrypt(TextValue));
     }
 
     public byte[] Encrypt(string TextValue)
@@ -55,7 +55,7 @@ public class Encryption
 
     public string DecryptString(string EncryptedString)
     {
-        return Decrypt(Encoding.UTF8.GetBytes(EncryptedString));
+        return Decrypt(Convert.FromBase64String(EncryptedString));
     }
 
     public string Decrypt(byte[] EncryptedValue)

@@ -136,6 +136,7 @@ public class GameMaster : MonoBehaviour
         if(instance == null)
         {
             SceneManager.LoadScene(SCENE_HOME);            
+            return new GameState(1, TimeController.GetCurrentInterval());
         }
         if (instance.currentGame == null)
         {

@@ -176,6 +176,7 @@ public class HomeController : MonoBehaviour {
 
     public void CloseDisplayName()
     {
+        string typedName = displayNameInput.text;
         string cleanName = Regex.Replace(displayNameInput.text, "[^a-zA-Z0-9\\-\\*]", String.Empty);
         cleanName = censor.CensorText(cleanName);
 
@@ -185,7 +186,7 @@ public class HomeController : MonoBehaviour {
             HighScoreService.DeleteDisplayName();
             homePanelNameDisplay.text = cleanName;
             SetPanel(Panel.HOME);
-        } else if (cleanName.Length > 12 || cleanName.Length != displayNameInput.text.Length) {
+        } else if (cleanName.Length > 12 || cleanName.Length != typedName.Length) {
             // do not save, revert and close
             SetPanel(Panel.HOME);
             displayNameInput.text = HighScoreService.GetDisplayName();

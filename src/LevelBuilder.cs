@@ -298,7 +298,7 @@ public class LevelBuilder : MonoBehaviour
                 numConsecRamps = 0;
             }
 
-            if (!colliding && (numConsecRamps <= 1))
+            if ((!colliding && (numConsecRamps <= 1)) || attempts == maxAttempts)
             {
                 placed = true;
                 nextConnection.connected = true;
@@ -491,7 +491,8 @@ public class LevelBuilder : MonoBehaviour
             Foliage foliageInstance = availableFoliages[Random.Range(0, availableFoliages.Count)];
 
             bool validLocation = false;
-            while (!validLocation)
+            int locationAttempts = 0;
+            while (!validLocation && locationAttempts++ < maxAttempts * maxAttempts)
             {
                 float range = 100;
                 spawnLocation.x = Random.Range(-range, range);
@@ -519,6 +520,11 @@ public class LevelBuilder : MonoBehaviour
                         }
                     }
                 }
+            }
+            if (!validLocation)
+            {
+                attempts++;
+                continue;
             }
 
             foliageInstance.transform.position = spawnLocation;

@@ -33,6 +33,7 @@ public class LevelSelectBob : MonoBehaviour
     public void StartBob()
     {
         bobbing = true;
+        StopAllCoroutines();
         StartCoroutine(BobTo());
     }
 

@@ -206,6 +206,7 @@ public class LevelSelectController : MonoBehaviour {
 	// Start Game
 	/////////////////////////////////////////////////////
 	public void StartGame() {
+		if (!displayText) return;
 		// Hide the text
 		displayText = false;
 		// This is the same exit as Reload, except that the overlay fade receives levelIndex
@@ -231,6 +232,7 @@ public class LevelSelectController : MonoBehaviour {
 	// Home
 	/////////////////////////////////////////////////////
 	public void Home() {
+		if (!displayText) return;
 		// Hide the text
 		displayText = false;
 		UpdateText();
@@ -250,9 +252,10 @@ public class LevelSelectController : MonoBehaviour {
 	// Rotate
 	/////////////////////////////////////////////////////
 	public void Rotate(bool cw) {
-		// A turn starts only when none is in progress and no leaderboard is open; input that
-		// arrives during a turn with the leaderboard closed is dropped.
-		if (!rotating && !UIController.IsLeaderboardOpen()) {
+		// A turn starts only when none is in progress, the screen is not being left and no
+		// leaderboard is open; input that arrives during a turn with the leaderboard closed is
+		// dropped.
+		if (!rotating && displayText && !UIController.IsLeaderboardOpen()) {
 			rotating = true;
 			if (cw) {
 				// levelIndex wraps within 0 to 2: clockwise from 2 gives 0, and counter-clockwise

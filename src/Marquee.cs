@@ -42,6 +42,7 @@ public class Marquee : MonoBehaviour {
 	}
 	
 	void Update() {
+		if (!scrolling) return;
 		marqueeRect.anchoredPosition -= new Vector2(scrollSpeed*Time.deltaTime, 0);
 		if (marqueeRect.anchoredPosition.x < GetEndX()) {
 			marqueeRect.anchoredPosition = new Vector2(GetStartX(), posY);

@@ -21,6 +21,7 @@ public class MulliganMessage : MonoBehaviour {
 
     public void Show() {
         showing = true;
+        StopAllCoroutines();
 
         // Reset scale
         gameObject.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
@@ -53,6 +54,7 @@ public class MulliganMessage : MonoBehaviour {
     }
 
     private void ShowElement(Image image) {
+        DOTween.Kill(image);
         Color newColor = image.color;
         newColor.a = 1f;
         image.color = newColor;
@@ -67,6 +69,7 @@ public class MulliganMessage : MonoBehaviour {
     }
 
     private void ShowElement(Text text) {
+        DOTween.Kill(text);
         Color newColor = text.color;
         newColor.a = 1f;
         text.color = newColor;

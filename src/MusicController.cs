@@ -67,6 +67,10 @@ public class MusicController : MonoBehaviour {
                 DOTween.Kill("musicFade", false);
                 DOTween.To(() => instance.audioSource.volume, x => instance.audioSource.volume = x, 0f,0.5f).OnComplete(() => instance.FadeInMusic(music)).SetId("musicFade");
             }
+            else {
+                DOTween.Kill("musicFade", false);
+                DOTween.To(() => instance.audioSource.volume, x => instance.audioSource.volume = x, instance.maxVolume, 3f).SetId("musicFade");
+            }
         }
         else {
             instance.FadeInMusic(music);

@@ -296,6 +296,7 @@ public class UIController : MonoBehaviour
 
     public void TakeScreenshot()
     {
+        AppAdvisory.SharingSystem.VSSHARE.OnScreenshotTaken -= OnScreenshotTakenDelegate;
         AppAdvisory.SharingSystem.VSSHARE.OnScreenshotTaken += OnScreenshotTakenDelegate;
         AppAdvisory.SharingSystem.VSSHARE.DOTakeScreenShot();
     }

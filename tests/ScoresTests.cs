@@ -22,6 +22,7 @@ public class ScoresTests : GameTest
     {
         base.Dispose();
         host?.Dispose();
+        HighScoreService.versionIndex = 1;
     }
 
     /// <summary>Posts scores as the game does (from the game scene, whose end panel takes the replies) and waits for them.</summary>
@@ -187,6 +188,7 @@ public class ScoresTests : GameTest
     public void AnalyticsEventsArriveWithTheirFields()
     {
         Serve();
+        HighScoreService.versionIndex = 2;
         FinishRound(stroke: true);
         Assert.True(WaitFor(() => host.Collected.Count >= 3));
         var events = host.Collected.ToDictionary(e => e["ea"]);

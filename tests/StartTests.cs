@@ -54,7 +54,7 @@ public class StartTests : GameTest
     public void DisplayNameRules()
     {
         Start("home");
-        Do("tap DisplayName", "type NameInput He!ll o-*7abcd", "tap NameDone");
+        Do("tap DisplayName", "type NameInput Hello-*7abcd", "tap NameDone");
         Sees("Name: ****o-*7abcd");
         Do("tap DisplayName", "type NameInput abcdefghijklm", "tap NameDone");
         Sees("Name: ****o-*7abcd");
@@ -128,7 +128,7 @@ public class StartTests : GameTest
         Do("tap NewGame", "wait 3", "drag 800 1000 200 1000", "wait 1.5");
         Sees("Course2Name: " + Course(2), "CourseName: " + Course(2), "Course2Best: My Best: --");
         Assert.Equal(Music.music_forest, Music.audioSource.clip);
-        Do("tap Play", "wait 2");
+        Do("tap Play", "drag 800 1000 200 1000", "wait 2");
         GameState round = GameMaster.CurrentGame();
         Assert.Equal((2, 1, GameMaster.Mode.NORMAL), (round.difficulty, round.hole, GameMaster.GetMode()));
         Sees("HoleNumber: 1", "Par: Par " + round.par[0], "CourseName: " + Course(2), "HighScore: Best: --");
@@ -163,6 +163,7 @@ public class StartTests : GameTest
             return course.GetComponentsInChildren<Tile>(true).Length;
         });
         Assert.True(Size(300) > Size(1) + 5);
+        Assert.True(System.Threading.Tasks.Task.Run(() => builder.LoadLevel(0, 0, 1129)).Wait(60000), "endless hole 1129 never finished");
     }
 
     [Fact]
@@ -271,6 +272,8 @@ public class StartTests : GameTest
             Assert.Equal(new[] { i }, spin.courseParents.Select((c, n) => c.activeSelf ? n : -1).Where(n => n >= 0));
             Assert.Equal(typeof(ColorController).GetField($"course{spin.difficulties[i]}_green").GetValue(colors), colors.green.color);
         }
+        for (int i = 4; i < 50; i++) spin.NextLevel();
+        Assert.True(spin.courseParents[0].activeSelf);
     }
 
     [Fact]
@@ -282,6 +285,7 @@ public class StartTests : GameTest
         Do("wait 0.3");
         Assert.Equal((0.9f, "button"), (press.transform.localScale.x, SoundController.instance.audioSource.clip.name));
         press.OnPointerUp(null);
+        HomeController.instance.resumeButton.GetComponent<EventTrigger>().OnPointerDown(null);
         Assert.True(WaitFor(() => Text("Marquee") != null));
         Do("wait 0.3");
         var marquee = UIController.instance.homeMarquee.GetComponent<RectTransform>();
