@@ -163,7 +163,9 @@ public class StartTests : GameTest
             return course.GetComponentsInChildren<Tile>(true).Length;
         });
         Assert.True(Size(300) > Size(1) + 5);
-        Assert.True(System.Threading.Tasks.Task.Run(() => builder.LoadLevel(0, 0, 1129)).Wait(60000), "endless hole 1129 never finished");
+        var hole1129 = new System.Threading.Thread(() => builder.LoadLevel(0, 0, 1129)) { IsBackground = true };
+        hole1129.Start();
+        Assert.True(hole1129.Join(60000), "endless hole 1129 never finished");
     }
 
     [Fact]
