@@ -287,7 +287,7 @@ public class StartTests : GameTest
         Do("wait 0.3");
         Assert.Equal((0.9f, "button"), (press.transform.localScale.x, SoundController.instance.audioSource.clip.name));
         press.OnPointerUp(null);
-        HomeController.instance.resumeButton.GetComponent<EventTrigger>().OnPointerDown(null);
+        Object.FindObjectsOfType<Button>().First(b => b.name == "DisplayName").GetComponent<EventTrigger>().OnPointerDown(null);
         Assert.True(WaitFor(() => Text("Marquee") != null));
         Do("wait 0.3");
         var marquee = UIController.instance.homeMarquee.GetComponent<RectTransform>();
