@@ -224,9 +224,9 @@ public class AchievementController : MonoBehaviour
 
 		Badges badges = JsonUtility.FromJson<Badges> (PlayerPrefs.GetString (PlayerPrefsKeys.BADGES_KEY));
 
-		List<int> b = new List<int> (badges.unlockedBadges);
-		b.Add(badgeIndex);
-		badges.unlockedBadges = b.ToArray();
+		List<int> unlocked = new List<int> (badges.unlockedBadges);
+		unlocked.Add(badgeIndex);
+		badges.unlockedBadges = unlocked.ToArray();
 
 		PlayerPrefs.SetString (PlayerPrefsKeys.BADGES_KEY, JsonUtility.ToJson (badges));
 		instance.spp.Save ();

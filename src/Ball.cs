@@ -247,10 +247,10 @@ public class Ball : MonoBehaviour
         // = 0.2, played at loudness 0.4 and pitch 0.92.
         var velocityDifference = (body.velocity - lastVelocity).magnitude;
 
-        var voiceThreshold = 3;
-        if (velocityDifference > voiceThreshold && !audioHit.isPlaying)
+        var bounceThreshold = 3;
+        if (velocityDifference > bounceThreshold && !audioHit.isPlaying)
         {
-            PlayBounce((velocityDifference - voiceThreshold) / 30);
+            PlayBounce((velocityDifference - bounceThreshold) / 30);
         }
 
         lastVelocity = body.velocity;
@@ -494,10 +494,10 @@ public class Ball : MonoBehaviour
         return body.velocity == Vector3.zero && body.angularVelocity == Vector3.zero;
     }
 
-    void OnTriggerEnter(Collider collider)
+    void OnTriggerEnter(Collider other)
     {
 
-        if ((nextLevelLayermask.value & 1 << collider.gameObject.layer) == 1 << collider.gameObject.layer)
+        if ((nextLevelLayermask.value & 1 << other.gameObject.layer) == 1 << other.gameObject.layer)
         {
             BallHole();
         }

@@ -301,13 +301,13 @@ public class CourseNameGenerator : MonoBehaviour
 
     public static string GetCourseName(int week, int difficulty)
     {
-        int seed = ((week * 3) + difficulty) % instance.courseNames.Count;
+        int index = ((week * 3) + difficulty) % instance.courseNames.Count;
         
-        while (seed < 0)
+        while (index < 0)
         {
-            seed += instance.courseNames.Count;
+            index += instance.courseNames.Count;
         }
 
-        return instance.courseNames[seed];
+        return instance.courseNames[index];
     }
 }

@@ -242,8 +242,8 @@ public class GameController : MonoBehaviour
         UIController.SetScoreCard(GameMaster.CurrentGame());
         UIController.SetEnd(true);
 
-        bool leaderboard = LocalScoresController.SubmitScore(GameMaster.CurrentGame().interval, GameMaster.CurrentGame().difficulty, totalStrokes);
-        if (leaderboard)
+        bool newBest = LocalScoresController.SubmitScore(GameMaster.CurrentGame().interval, GameMaster.CurrentGame().difficulty, totalStrokes);
+        if (newBest)
         {
             StartCoroutine(UpdateHighScore(2f));
         }

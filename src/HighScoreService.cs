@@ -106,8 +106,8 @@ public class HighScoreService : MonoBehaviour
     {
         if (success)
         {
-            Score scores = JsonUtility.FromJson<Score>(response);
-            UIController.RequestRankCallback(true, scores);
+            Score score = JsonUtility.FromJson<Score>(response);
+            UIController.RequestRankCallback(true, score);
         }
         else
         {

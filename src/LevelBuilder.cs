@@ -254,18 +254,18 @@ public class LevelBuilder : MonoBehaviour
             {
                 newTile = Instantiate(tilePrefabs[Random.Range(0, tilePrefabs.Count)], Vector3.zero, Quaternion.identity) as Tile;
             }
-            int r = Random.Range(0, newTile.connectors.Count);
-            while (newTile.connectors[r].exitOnly)
+            int entryIndex = Random.Range(0, newTile.connectors.Count);
+            while (newTile.connectors[entryIndex].exitOnly)
             {
-                r = Random.Range(0, newTile.connectors.Count);
+                entryIndex = Random.Range(0, newTile.connectors.Count);
             }
 
-            while (!nextConnection.IsOpposite(newTile.connectors[r]))
+            while (!nextConnection.IsOpposite(newTile.connectors[entryIndex]))
             {
                 newTile.Rotate(Random.Range(0, 2) == 1);
             }
 
-            Vector3 shift = nextConnection.transform.position - newTile.connectors[r].transform.position;
+            Vector3 shift = nextConnection.transform.position - newTile.connectors[entryIndex].transform.position;
             newTile.transform.position = shift;
 
             bool colliding = false;
@@ -278,7 +278,7 @@ public class LevelBuilder : MonoBehaviour
             {
                 for (int i = 0; i < newTile.connectors.Count; i++)
                 {
-                    if (r != i)
+                    if (entryIndex != i)
                     {
                         if (Colliding(newTile, newTile.connectors[i].transform.position) || Colliding(newTile, end))
                         {
@@ -289,7 +289,7 @@ public class LevelBuilder : MonoBehaviour
                 }
             }
 
-            if (IsRamp(newTile, newTile.connectors[r]))
+            if (IsRamp(newTile, newTile.connectors[entryIndex]))
             {
                 numConsecRamps++;
             }
@@ -302,7 +302,7 @@ public class LevelBuilder : MonoBehaviour
             {
                 placed = true;
                 nextConnection.connected = true;
-                newTile.connectors[r].connected = true;
+                newTile.connectors[entryIndex].connected = true;
 
                 float lowest = GetLowestConnector(newTile);
                 if (lowest - GameController.COURSE_SPAWN.y - waterLevel < minY)

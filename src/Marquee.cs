@@ -16,14 +16,14 @@ public class Marquee : MonoBehaviour {
 	public float scrollSpeed = 50f;
 
 	private bool scrolling;
-	private float screenWidth;
+	private float parentWidth;
 	private float posY;
 	
 	// Use this for initialization
 	void Start () {
 		marqueeRect = GetComponent<RectTransform>();
 		marqueeText = GetComponent<Text>();
-		screenWidth = parentRect.rect.width;
+		parentWidth = parentRect.rect.width;
 	}
 	
 	public void Set(string message) {
@@ -50,10 +50,10 @@ public class Marquee : MonoBehaviour {
 	}
 	
 	float GetStartX() {
-		return screenWidth / 2f + marqueeRect.rect.width / 2f;
+		return parentWidth / 2f + marqueeRect.rect.width / 2f;
 	}
 	
 	float GetEndX() {
-		return -screenWidth / 2f - marqueeRect.rect.width / 2f;
+		return -parentWidth / 2f - marqueeRect.rect.width / 2f;
 	}
 }

@@ -289,7 +289,7 @@ public class UIController : MonoBehaviour
 	}
 
 
-    public static void OnScreenshotTakenDelegate(Texture2D text)
+    public static void OnScreenshotTakenDelegate(Texture2D screenshot)
     {
         AppAdvisory.SharingSystem.VSSHARE.DOOpenScreenshotButton();
     }
@@ -468,9 +468,9 @@ public class UIController : MonoBehaviour
 			int front9strokes = 0;
 			int back9strokes = 0;
 
-			int roundNumber = gameState.hole;
+			int currentHole = gameState.hole;
 
-			for(int i = 0; i < roundNumber - 1; i++)
+			for(int i = 0; i < currentHole - 1; i++)
 			{
 				instance.scoreCard_par		[i].text = gameState.par[i].ToString();
 				instance.scoreCard_strokes	[i].text = gameState.strokes[i].ToString();
@@ -482,14 +482,14 @@ public class UIController : MonoBehaviour
 				instance.currentHoleIndicators[i].SetActive(false);
 			}
 
-			if(roundNumber < 19)
+			if(currentHole < 19)
 			{
-				instance.scoreCard_par[roundNumber - 1].text = gameState.par[roundNumber - 1].ToString();
+				instance.scoreCard_par[currentHole - 1].text = gameState.par[currentHole - 1].ToString();
 
-				instance.currentHoleIndicators[roundNumber - 1].SetActive(true);
+				instance.currentHoleIndicators[currentHole - 1].SetActive(true);
 			}
 
-			if(roundNumber > 9)
+			if(currentHole > 9)
 			{
 				front9par = 0;
 				front9strokes = 0;
@@ -505,7 +505,7 @@ public class UIController : MonoBehaviour
 				instance.scoreCard_overUnderTotal_front9	.text = (front9strokes - front9par).ToString();
 			}
 
-			if(roundNumber > 18)
+			if(currentHole > 18)
 			{
 				back9par = 0;
 				back9strokes = 0;
