@@ -194,7 +194,6 @@ public class Ball : MonoBehaviour
             }
 
             var moveVector = transform.position - lastPosition;
-            var ray = new Ray(lastPosition,moveVector);
 
             RaycastHit hit;
             // Casting from last frame's position along this frame's movement catches level

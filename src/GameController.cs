@@ -33,7 +33,6 @@ public class GameController : MonoBehaviour
 
     private void Update()
     {
-        float t = Time.deltaTime * 60f;
     }
 
     public void BallHole()
