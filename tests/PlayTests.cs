@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Ach = AchievementController.AchievementEnum;
 
-/// <summary>The [play] jobs, played by drags aimed along the course.</summary>
+/// <summary>Holes played by drags aimed along the course.</summary>
 public class PlayTests : GameTest
 {
     static GameController Game => UnityEngine.Object.FindObjectOfType<GameController>();

@@ -152,11 +152,11 @@ public class ScoresTests : GameTest
         Start("home");
         var marquee = Object.FindObjectOfType<Marquee>().GetComponent<UnityEngine.UI.Text>();
         Assert.True(WaitFor(() => marquee.text.Contains("Congratulations")));
-        string c = "<color=\"#00ffffff\">";
-        Assert.Contains(CourseNameGenerator.GetCourseName(Week - 1, 1) + ": Draw! " + c + "Ann", marquee.text);
-        Assert.All(new[] { "Ann1", "Ann2" }, n => Assert.Contains(c + n + "</color>", marquee.text));
+        string cyan = "<color=\"#00ffffff\">";
+        Assert.Contains(CourseNameGenerator.GetCourseName(Week - 1, 1) + ": Draw! " + cyan + "Ann", marquee.text);
+        Assert.All(new[] { "Ann1", "Ann2" }, n => Assert.Contains(cyan + n + "</color>", marquee.text));
         Assert.DoesNotContain("Ann3", marquee.text);
-        Assert.Contains(CourseNameGenerator.GetCourseName(Week - 1, 2) + ": " + c + "Cy1</color>", marquee.text);
+        Assert.Contains(CourseNameGenerator.GetCourseName(Week - 1, 2) + ": " + cyan + "Cy1</color>", marquee.text);
         Assert.DoesNotContain(CourseNameGenerator.GetCourseName(Week - 1, 3), marquee.text);
 
         Start("levelSelect");

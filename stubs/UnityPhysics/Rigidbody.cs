@@ -115,12 +115,12 @@ namespace UnityEngine
             }
         }
 
-        void Roll(Vector3 ground, float h)
+        void Roll(Vector3 ground, float dt)
         {
             Vector3 along = velocity - ground * Vector3.Dot(velocity, ground);
             float speed = along.magnitude;
             if (speed <= 0) return;
-            float slowed = Math.Max(0, speed - (Physics.RollingDeceleration + Physics.RollingDamping * speed) * h);
+            float slowed = Math.Max(0, speed - (Physics.RollingDeceleration + Physics.RollingDamping * speed) * dt);
             velocity += along * (slowed / speed - 1);
         }
     }

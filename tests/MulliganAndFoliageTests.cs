@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-public class JoinsTests : GameTest
+public class MulliganAndFoliageTests : GameTest
 {
     static Ball Ball => Object.FindObjectOfType<Ball>();
 
